@@ -1,6 +1,5 @@
 using UnityEngine.SceneManagement;
 using System.Collections.Generic;
-using Loca;
 using uGUIPanelManager;
 using UnityEngine;
 using UnityEngine.UI;
@@ -56,7 +55,7 @@ namespace RenveTor
         public void OnDashboardButtonClick()
         {
             this.IsNaviOpen = false;
-            this.headlineLabel.text = Loca.Loca.Translate("BD__menu.dashboard").ToUpper();
+            this.headlineLabel.text = Loca.Translate("BD__menu.dashboard").ToUpper();
             SingletonComponent<AppController>.instance.ShowPanelMobile("DashboardM");
 
         }
@@ -64,35 +63,35 @@ namespace RenveTor
         public void OnTxRxButtonClick()
         {
             this.IsNaviOpen = false;
-            this.headlineLabel.text = Loca.Loca.Translate("BD__menu.txRx").ToUpper();
+            this.headlineLabel.text = Loca.Translate("BD__menu.txRx").ToUpper();
             SingletonComponent<AppController>.instance.ShowPanelMobile("TxRxM");
         }
 
         public void OnDiagnosisButtonClick()
         {
             this.IsNaviOpen = false;
-            this.headlineLabel.text = Loca.Loca.Translate("BD__menu.diagnosis").ToUpper();
+            this.headlineLabel.text = Loca.Translate("BD__menu.diagnosis").ToUpper();
             SingletonComponent<AppController>.instance.ShowPanelMobile("DiagnosisM");
         }
 
         public void OnSwashButtonClick()
         {
             this.IsNaviOpen = false;
-            this.headlineLabel.text = Loca.Loca.Translate("BD__menu.swash").ToUpper();
+            this.headlineLabel.text = Loca.Translate("BD__menu.swash").ToUpper();
             SingletonComponent<AppController>.instance.ShowPanelMobile("SwashM");
         }
 
         public void OnHeadTailButtonClick()
         {
             this.IsNaviOpen = false;
-            this.headlineLabel.text = Loca.Loca.Translate("BD__menu.headTail").ToUpper();
+            this.headlineLabel.text = Loca.Translate("BD__menu.headTail").ToUpper();
             SingletonComponent<AppController>.instance.ShowPanelMobile("HeadTailM");
         }
 
         public void OnHorizonButtonClick()
         {
             this.IsNaviOpen = false;
-            this.headlineLabel.text = Loca.Loca.Translate("BD__menu.horizon").ToUpper();
+            this.headlineLabel.text = Loca.Translate("BD__menu.horizon").ToUpper();
 
             SingletonComponent<AppController>.instance.ShowPanelMobile("HorizonM");
         }
@@ -100,14 +99,14 @@ namespace RenveTor
         public void OnGovernorButtonClick()
         {
             this.IsNaviOpen = false;
-            this.headlineLabel.text = Loca.Loca.Translate("BD__menu.governor").ToUpper();
+            this.headlineLabel.text = Loca.Translate("BD__menu.governor").ToUpper();
             SingletonComponent<AppController>.instance.ShowPanelMobile("GovernorM");
         }
 
         public void OnVibrationButtonClick()
         {
             this.IsNaviOpen = false;
-            this.headlineLabel.text = Loca.Loca.Translate("BD__menu.vibration").ToUpper();
+            this.headlineLabel.text = Loca.Translate("BD__menu.vibration").ToUpper();
             SingletonComponent<AppController>.instance.ShowPanelMobile("VibrationAnalysisM");
         }
 

@@ -1,6 +1,5 @@
 using UnityEngine.SceneManagement;
 using System.Collections.Generic;
-using Loca;
 using uGUIPanelManager;
 using UnityEngine;
 using UnityEngine.UI;
@@ -32,7 +31,7 @@ namespace RenveTor
         public void OnDashboardButtonClick()
         {
             this.IsNaviOpen = false;
-            this.headlineLabel.text = Loca.Loca.Translate("Cortex__menu.dashboard").ToUpper();
+            this.headlineLabel.text = Loca.Translate("Cortex__menu.dashboard").ToUpper();
             SingletonComponent<AppController>.instance.ShowPanelMobile("CortexDashboardM");
         }
 
@@ -43,28 +42,28 @@ namespace RenveTor
         public void OnTxRxButtonClick()
         {
             this.IsNaviOpen = false;
-            this.headlineLabel.text = Loca.Loca.Translate("Cortex__menu.channelAssignment").ToUpper();
+            this.headlineLabel.text = Loca.Translate("Cortex__menu.channelAssignment").ToUpper();
             SingletonComponent<AppController>.instance.ShowPanelMobile("CortexChannelAssignmentM");
         }
 
         public void OnDiagnosisButtonClick()
         {
             this.IsNaviOpen = false;
-            this.headlineLabel.text = Loca.Loca.Translate("Cortex__menu.diagnosis").ToUpper();
+            this.headlineLabel.text = Loca.Translate("Cortex__menu.diagnosis").ToUpper();
             SingletonComponent<AppController>.instance.ShowPanelMobile("CortexDiagnosisM");
         }
 
         public void OnAileronElevatorPitchButtonClick()
         {
             this.IsNaviOpen = false;
-            this.headlineLabel.text = Loca.Loca.Translate("Cortex__menu.mobile.aileronElevatorPitch").ToUpper();
+            this.headlineLabel.text = Loca.Translate("Cortex__menu.mobile.aileronElevatorPitch").ToUpper();
             SingletonComponent<AppController>.instance.ShowPanelMobile("CortexAileronElevatorPitchM");
         }
 
         public void OnChannelDeactivationButtonClick()
         {
             this.IsNaviOpen = false;
-            this.headlineLabel.text = Loca.Loca.Translate("Cortex__menu.mobile.channelDeactivation").ToUpper();
+            this.headlineLabel.text = Loca.Translate("Cortex__menu.mobile.channelDeactivation").ToUpper();
             SingletonComponent<AppController>.instance.ShowPanelMobile("CortexChannelSelectionM");
         }
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Text.RegularExpressions;
 using RenveTor;
 
 namespace RenveTor {
@@ -9,6 +10,22 @@ namespace RenveTor {
 		public static bool IsRunning = false;
 
 		public RenveTorProcess () {
+		}
+
+		/// <summary>
+		/// The number of the first USB modem serial port (COMn, /dev/ttyACMn) that the system lists,
+		/// else 0.
+		/// </summary>
+		public static int UsbModemPort {
+			get {
+				foreach (string port in System.IO.Ports.SerialPort.GetPortNames()) {
+					Match match = Regex.Match(port, @"^(?:COM|/dev/ttyACM)(\d+)$");
+					if (match.Success) {
+						return int.Parse(match.Groups[1].Value);
+					}
+				}
+				return 0;
+			}
 		}
 
 		/// <summary>
