@@ -223,7 +223,7 @@ public static class Example
 
 	/// <summary>
 	/// The parts that AxonNaviControllerM and CortexNaviControllerM share; returns the object that
-	/// holds the menu entries.
+	/// holds the menu entries, which stays active while the navigation opens and closes.
 	/// </summary>
 	private static GameObject BuildNavi (NaviControllerM controller, string prefix)
 	{
@@ -240,7 +240,7 @@ public static class Example
 		Btn (Name (prefix, "buttonSave"), controller.openNaviPanel, "BD__menu.save", controller.OnSaveButtonClick);
 		Btn (Name (prefix, "buttonReset"), controller.openNaviPanel, "BD__menu.reset", controller.OnResetClick);
 		controller.naviEntries = Add<Image> (Name (prefix, "naviEntries"), controller.naviContainer.gameObject);
-		return controller.naviEntries.gameObject;
+		return controller.naviContainer.gameObject;
 	}
 
 	private static void BuildResetConfirmation (GameObject panel)

@@ -1,0 +1,65 @@
+using System.IO;
+using RenveTor;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The desktop program (scene Start) and the Bluetooth test scene.
+/// </summary>
+public class DesktopAndBluetoothTestTests
+{
+	[Fact]
+	public void DesktopRunsTheFlasherOnOldFirmware()
+	{
+		using (var app = new App()) {
+			string show = App.Shows(app.Run("Start", "wait 4\nshow\n", "STANDIN_DEVICE_FIRMWARE=1999"))[0];
+			Assert.Contains("panel InformationPopup", show);
+			Assert.Contains("text textInformation: The firmware update failed.", show);
+			Assert.Contains("default/firmware_current_default.hex: no such file", File.ReadAllText(Path.Combine(app.DataDir, "application.log")));
+		}
+	}
+
+	[Fact]
+	public void DesktopConnectsAtOnceAndOffersTheExpertScreens()
+	{
+		using (var app = new App()) {
+			string[] shows = App.Shows(app.Run("Start", "wait 3\nshow\ntap buttonExpert\nshow\n"));
+			Assert.Contains("panel Start", shows[0]);
+			Assert.Contains("button buttonSetupWizard: interactable", shows[0]);
+			Assert.Contains("panel Navi", shows[1]);
+			Assert.Contains("panel Dashboard", shows[1]);
+		}
+	}
+
+	[Fact]
+	public void SettingsFileSavesAndLoadsTheAxonModel()
+	{
+		string path = Path.GetTempFileName();
+		AppController appController = new GameObject("AppController").AddComponent<AppController>();
+		NavController navController = new GameObject("Navi").AddComponent<NavController>();
+		try {
+			appController.AxonModel = new AxonModel { FlightStyle = AxonModel.AxonFlightStyle.SPORT, Bank2TailGain = 42, DeviceId = "Heli" };
+			navController.Save(path);
+			AxonModel loaded = navController.Load(path);
+			Assert.Equal(AxonModel.AxonFlightStyle.SPORT, loaded.FlightStyle);
+			Assert.Equal(42, loaded.Bank2TailGain);
+			Assert.Equal("Heli", loaded.DeviceId);
+		} finally {
+			Object.Destroy(appController.gameObject);
+			Object.Destroy(navController.gameObject);
+			File.Delete(path);
+		}
+	}
+
+	[Fact]
+	public void BluetoothTestScansConnectsWritesAndDisconnects()
+	{
+		using (var app = new App()) {
+			string output = app.Run("BluetoothTest", "wait 0.5\ntap scanButton\nwait 1.5\ntoggle Device1\ntap connectButton\ntap buttonConnect\nwait 0.3\ntap buttonWrite\ntap buttonDisconnect\nwait 0.3\n");
+			Assert.Contains("successfully connected", output);
+			Assert.Contains("received message connected", output);
+			Assert.Contains("wrote 74-65-73-74", output);
+			Assert.Contains("successfully disconnected", output);
+		}
+	}
+}

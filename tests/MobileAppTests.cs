@@ -1,0 +1,168 @@
+using System.IO;
+using RenveTor;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The mobile program (scene StartM) against the simulated device, driven by the player's commands.
+/// </summary>
+public class MobileAppTests
+{
+	[Fact]
+	public void ScansChoosesAndConnectsToAnAxon()
+	{
+		using (var app = new App()) {
+			string[] shows = App.Shows(app.Run("StartM", "wait 1\nshow\ntap buttonScan\nwait 1.5\nshow\ntoggle Device1\ntap connectButton\nshow\nwait 3\nshow\n"));
+			Assert.Contains("text textDeviceName: CONNECT A DEVICE", shows[0]);
+			Assert.Contains("text Device1: RenveTor 00:11:22:33:44:55", shows[1]);
+			Assert.Contains("button connectButton: disabled", shows[1]);
+			Assert.Contains("text textDeviceName: CONNECTING", shows[2]);
+			Assert.Contains("button buttonExpert: interactable", shows[3]);
+			Assert.Contains("button buttonSetupWizard: interactable", shows[3]);
+		}
+	}
+
+	[Theory]
+	[InlineData("STANDIN_BLE_LE=0", "BLUETOOTH LE IS NOT SUPPORTED")]
+	[InlineData("STANDIN_DEVICE_FIRMWARE=1999", "FIRMWARE UPDATE ON A PC REQUIRED")]
+	[InlineData("STANDIN_DEVICE_APP_VERSION=2", "PLEASE UPDATE THIS APP")]
+	public void StartScreenSaysWhatKeepsTheDeviceFromUse(string setting, string text)
+	{
+		using (var app = new App()) {
+			string output = app.Run("StartM", (setting.StartsWith("STANDIN_BLE") ? "wait 1\n" : App.Connect) + "show\n", setting);
+			string show = App.Shows(output)[0];
+			Assert.Contains("text textDeviceName: " + text, show);
+			Assert.DoesNotContain("button buttonExpert", show);
+		}
+	}
+
+	[Fact]
+	public void DashboardShowsTheDeviceAndAppliesPresetsToIt()
+	{
+		using (var app = new App()) {
+			app.SeedEeprom(AxonAdapter.INDEX_MODEL_SIZE, 2, AxonAdapter.INDEX_FLIGHT_STYLE, 1);
+			string[] shows = App.Shows(app.Run("StartM", App.Connect + "tap buttonExpert\nwait 0.5\nshow\nselect dropdownFlightStyle 2\nshow\ntap buttonPresetApply\nwait 1.5\nshow\n"));
+			Assert.Contains("dropdown dropdownModelSize: 2 Large", shows[0]);
+			Assert.Contains("dropdown dropdownFlightStyle: 1 Normal", shows[0]);
+			Assert.Contains("panel PresetConfirmationM", shows[1]);
+			Assert.DoesNotContain("panel PresetConfirmationM", shows[2]);
+			sbyte[] ee = app.Eeprom();
+			Assert.Equal(2, ee[AxonAdapter.INDEX_FLIGHT_STYLE]);
+			Assert.Equal(60, ee[AxonAdapter.INDEX_BANK1_TAIL_GAIN]);
+			Assert.Equal(60, ee[AxonAdapter.INDEX_BANK3_HEAD_AGILITY]);
+		}
+	}
+
+	[Fact]
+	public void CancellingAPresetRestoresTheOldValuesWithoutAskingAgain()
+	{
+		using (var app = new App()) {
+			app.SeedEeprom(AxonAdapter.INDEX_FLIGHT_STYLE, 1, AxonAdapter.INDEX_BANK1_TAIL_GAIN, 7);
+			string[] shows = App.Shows(app.Run("StartM", App.Connect + "tap buttonExpert\nselect dropdownFlightStyle 0\nwait 0.2\ntap buttonPresetCancel\nwait 1.5\nshow\n"));
+			Assert.Contains("dropdown dropdownFlightStyle: 1 Normal", shows[0]);
+			Assert.DoesNotContain("panel PresetConfirmationM", shows[0]);
+			Assert.Equal(1, app.Eeprom()[AxonAdapter.INDEX_FLIGHT_STYLE]);
+			Assert.Equal(7, app.Eeprom()[AxonAdapter.INDEX_BANK1_TAIL_GAIN]);
+		}
+	}
+
+	[Fact]
+	public void SavedSlotLoadsBackAfterARestart()
+	{
+		using (var app = new App()) {
+			app.SeedEeprom(AxonAdapter.INDEX_FLIGHT_STYLE, 1, AxonAdapter.INDEX_BANK2_TAIL_GAIN, 33);
+			app.Run("StartM", App.Connect + "tap buttonExpert\ntap buttonOpenNavi\ntap buttonSave\ntype saveSlot2InputField My setup\ntoggle saveSlot2Toggle\ntap buttonSaveSlot\n"
+				+ "select dropdownFlightStyle 2\ntap buttonPresetApply\nwait 1.5\n");
+			Assert.Equal(60, app.Eeprom()[AxonAdapter.INDEX_BANK2_TAIL_GAIN]);
+
+			string[] shows = App.Shows(app.Run("StartM", App.Connect + "tap buttonExpert\ntap buttonOpenNavi\ntap buttonLoad\nshow\ntap buttonLoadSlot\nwait 1.5\nshow\n"));
+			Assert.Contains("toggle loadSlot2Toggle: on", shows[0]);
+			Assert.Contains("text loadSlot2Text: My setup", shows[0]);
+			Assert.DoesNotContain("loadSlot1Toggle", shows[0]);
+			Assert.Contains("dropdown dropdownFlightStyle: 1 Normal", shows[1]);
+			Assert.Equal(33, app.Eeprom()[AxonAdapter.INDEX_BANK2_TAIL_GAIN]);
+			Assert.Equal(1, app.Eeprom()[AxonAdapter.INDEX_FLIGHT_STYLE]);
+		}
+	}
+
+	[Fact]
+	public void ResetBringsTheDefaultsBackAndReconnects()
+	{
+		using (var app = new App()) {
+			app.SeedEeprom(AxonAdapter.INDEX_FLIGHT_STYLE, 2, AxonAdapter.INDEX_GOVERNOR_MODE, 3);
+			string[] shows = App.Shows(app.Run("StartM", App.Connect + "tap buttonExpert\ntap buttonOpenNavi\ntap buttonReset\ntap buttonResetYes\nwait 0.5\nshow\nwait 8\nshow\n"));
+			Assert.Contains("text textDeviceName: RESETTING DEVICE", shows[0]);
+			Assert.All(app.Eeprom(), value => Assert.Equal(0, value));
+			Assert.Contains("button buttonExpert: interactable", shows[1]);
+		}
+	}
+
+	[Fact]
+	public void MenusAndSwipesShowTheScreens()
+	{
+		using (var app = new App()) {
+			string[] shows = App.Shows(app.Run("StartM", App.Connect + "tap buttonExpert\nswipe -400\nwait 0.3\nshow\nswipe 400\nwait 0.3\nshow\ntap buttonGovernor\nshow\n"));
+			Assert.Contains("panel TxRxM", shows[0]);
+			Assert.Contains("text headline: TRANSMITTER", shows[0]);
+			Assert.Contains("panel DashboardM", shows[1]);
+			Assert.Contains("panel GovernorM", shows[2]);
+			Assert.Contains("panel NaviM", shows[2]);
+		}
+	}
+
+	[Fact]
+	public void CortexCopiesTheSelectedBankIntoTheOther()
+	{
+		using (var app = new App()) {
+			app.SeedEeprom(CortexAdapter.INDEX_AILERON_BANK2_GYRO_MODE, 2, CortexAdapter.INDEX_AILERON_BANK2_GYRO_GAIN, 70,
+				CortexAdapter.INDEX_PITCH_BANK2_STICK_PRIORITY, 30, CortexAdapter.INDEX_AILERON_BANK1_GYRO_GAIN, 5);
+			string[] shows = App.Shows(app.Run("StartM", App.Connect + "show\ntap buttonExpert\ntap cortexButtonAileronElevatorPitch\nshow\ntap buttonBank2\nshow\ntap buttonCopyBank\nwait 1.5\n",
+				"STANDIN_DEVICE_TYPE=10"));
+			Assert.DoesNotContain("buttonSetupWizard", shows[0]);
+			Assert.Contains("panel CortexNaviM", shows[1]);
+			Assert.Contains("text aileronGyroGainValue: 5", shows[1]);
+			Assert.Contains("text textCopyToBank2: Copy to bank 2", shows[1]);
+			Assert.Contains("button buttonBank2: disabled", shows[2]);
+			Assert.Contains("button buttonBank1: interactable", shows[2]);
+			Assert.Contains("text textCopyToBank1: Copy to bank 1", shows[2]);
+			Assert.DoesNotContain("textCopyToBank2", shows[2]);
+			Assert.Contains("text aileronGyroGainValue: 70", shows[2]);
+			Assert.Contains("dropdown aileronGyroMode: 2 Hold", shows[2]);
+			sbyte[] ee = app.Eeprom();
+			Assert.Equal(70, ee[CortexAdapter.INDEX_AILERON_BANK1_GYRO_GAIN]);
+			Assert.Equal(2, ee[CortexAdapter.INDEX_AILERON_BANK1_GYRO_MODE]);
+			Assert.Equal(30, ee[CortexAdapter.INDEX_PITCH_BANK1_STICK_PRIORITY]);
+		}
+	}
+
+	[Fact]
+	public void LanguageFollowsTheSystemAndTheQaSwitcher()
+	{
+		using (var app = new App()) {
+			string[] shows = App.Shows(app.Run("StartM", "wait 1\nshow\nkey LeftControl L\nwait 0.2\nshow\ngui fr-FR\nwait 0.2\nshow\n" + App.Connect + "tap buttonExpert\nshow\n",
+				"STANDIN_LANGUAGE=German"));
+			Assert.Contains("text textDeviceName: GERÄT VERBINDEN", shows[0]);
+			Assert.Contains("text buttonScanLabel: Suchen", shows[0]);
+			Assert.Contains("gui fr-FR", shows[1]);
+			Assert.Contains("text textDeviceName: CONNECTEZ UN APPAREIL", shows[2]);
+			Assert.Contains("text buttonScanLabel: Rechercher", shows[2]);
+			Assert.Contains("dropdown dropdownModelSize: 0 Petit", shows[3]);
+		}
+	}
+
+	[Fact]
+	public void StoredLanguageWinsAtTheNextStart()
+	{
+		using (var app = new App()) {
+			string before = System.Environment.GetEnvironmentVariable("STANDIN_DATA_DIR");
+			System.Environment.SetEnvironmentVariable("STANDIN_DATA_DIR", app.DataDir);
+			try {
+				new GameObject("Loca").AddComponent<Loca>().SetPredefinedLanguage(SystemLanguage.French);
+			} finally {
+				System.Environment.SetEnvironmentVariable("STANDIN_DATA_DIR", before);
+			}
+			string show = App.Shows(app.Run("StartM", "wait 1\nshow\n", "STANDIN_LANGUAGE=German"))[0];
+			Assert.Contains("text textDeviceName: CONNECTEZ UN APPAREIL", show);
+		}
+	}
+}
