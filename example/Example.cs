@@ -191,8 +191,11 @@ public static class Example
 	{
 		StartBindings bindings = start.AddComponent<StartBindings> ();
 		bindings.textDeviceName = Add<Text> ("textDeviceName", start);
+		// The logos' word marks, as the art would show them.
 		bindings.AxonLogo = Add<Image> ("AxonLogo", start).gameObject;
+		Add<Text> ("AxonLogoText", bindings.AxonLogo).text = "Axon";
 		bindings.CortexLogo = Add<Image> ("CortexLogo", start).gameObject;
+		Add<Text> ("CortexLogoText", bindings.CortexLogo).text = "Cortex";
 		bindings.buttonScan = Btn ("buttonScan", start, "BD__start.scan", null);
 		bindings.buttonReconnect = Btn ("buttonReconnect", start, "BD__start.reconnect", null);
 		bindings.buttonExpert = Btn ("buttonExpert", start, "BD__start.expert", null);
@@ -230,6 +233,7 @@ public static class Example
 		GameObject navi = controller.gameObject;
 		controller.headlineLabel = Add<Text> (Name (prefix, "headline"), navi);
 		controller.syncingImage = Add<Image> (Name (prefix, "syncingImage"), navi).gameObject;
+		Label (Name (prefix, "syncingText"), controller.syncingImage, "BD__menu.syncing");
 		controller.naviContainer = Add<Image> (Name (prefix, "naviContainer"), navi);
 		controller.closedNaviPanel = Obj (Name (prefix, "closedNaviPanel"), controller.naviContainer.gameObject);
 		Btn (Name (prefix, "buttonOpenNavi"), controller.closedNaviPanel, "BD__menu.open", controller.OnButtonOpenNaviClicked);

@@ -19,6 +19,8 @@ public class MobileAppTests
 			Assert.Contains("text textDeviceName: CONNECTING", shows[2]);
 			Assert.Contains("button buttonExpert: interactable", shows[3]);
 			Assert.Contains("button buttonSetupWizard: interactable", shows[3]);
+			Assert.Contains("text AxonLogoText: Axon", shows[3]);
+			Assert.DoesNotContain("CortexLogoText", shows[3]);
 		}
 	}
 
@@ -41,11 +43,13 @@ public class MobileAppTests
 	{
 		using (var app = new App()) {
 			app.SeedEeprom(AxonAdapter.INDEX_MODEL_SIZE, 2, AxonAdapter.INDEX_FLIGHT_STYLE, 1);
-			string[] shows = App.Shows(app.Run("StartM", App.Connect + "tap buttonExpert\nwait 0.5\nshow\nselect dropdownFlightStyle 2\nshow\ntap buttonPresetApply\nwait 1.5\nshow\n"));
+			string[] shows = App.Shows(app.Run("StartM", App.Connect + "tap buttonExpert\nwait 0.5\nshow\nselect dropdownFlightStyle 2\nshow\ntap buttonPresetApply\nwait 0.2\nshow\nwait 1.5\nshow\n"));
 			Assert.Contains("dropdown dropdownModelSize: 2 Large", shows[0]);
 			Assert.Contains("dropdown dropdownFlightStyle: 1 Normal", shows[0]);
 			Assert.Contains("panel PresetConfirmationM", shows[1]);
 			Assert.DoesNotContain("panel PresetConfirmationM", shows[2]);
+			Assert.Contains("text syncingText: Syncing", shows[2]);
+			Assert.DoesNotContain("syncingText", shows[3]);
 			sbyte[] ee = app.Eeprom();
 			Assert.Equal(2, ee[AxonAdapter.INDEX_FLIGHT_STYLE]);
 			Assert.Equal(60, ee[AxonAdapter.INDEX_BANK1_TAIL_GAIN]);
@@ -119,6 +123,7 @@ public class MobileAppTests
 			string[] shows = App.Shows(app.Run("StartM", App.Connect + "show\ntap buttonExpert\ntap cortexButtonAileronElevatorPitch\nshow\ntap buttonBank2\nshow\ntap buttonCopyBank\nwait 1.5\n",
 				"STANDIN_DEVICE_TYPE=10"));
 			Assert.DoesNotContain("buttonSetupWizard", shows[0]);
+			Assert.Contains("text CortexLogoText: Cortex", shows[0]);
 			Assert.Contains("panel CortexNaviM", shows[1]);
 			Assert.Contains("text aileronGyroGainValue: 5", shows[1]);
 			Assert.Contains("text textCopyToBank2: Copy to bank 2", shows[1]);
