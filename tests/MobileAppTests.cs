@@ -141,6 +141,20 @@ public class MobileAppTests
 	}
 
 	[Fact]
+	public void CortexSlotLoadsBackTheSavedBanks()
+	{
+		using (var app = new App()) {
+			app.SeedEeprom(CortexAdapter.INDEX_ELEVATOR_BANK1_GYRO_GAIN, 11, CortexAdapter.INDEX_ELEVATOR_BANK2_GYRO_GAIN, 22);
+			string[] shows = App.Shows(app.Run("StartM", App.Connect + "tap buttonExpert\ntap cortexButtonOpenNavi\ntap cortexButtonSave\ntap buttonSaveSlot\n"
+				+ "tap cortexButtonAileronElevatorPitch\ntap buttonBank2\ntap buttonCopyBank\ntap buttonBank1\nshow\n"
+				+ "tap cortexButtonOpenNavi\ntap cortexButtonLoad\ntap buttonLoadSlot\nwait 1.5\nshow\n", "STANDIN_DEVICE_TYPE=10"));
+			Assert.Contains("text elevatorGyroGainValue: 22", shows[0]);
+			Assert.Contains("panel CortexDashboardM", shows[1]);
+			Assert.Equal(11, app.Eeprom()[CortexAdapter.INDEX_ELEVATOR_BANK1_GYRO_GAIN]);
+		}
+	}
+
+	[Fact]
 	public void LanguageFollowsTheSystemAndTheQaSwitcher()
 	{
 		using (var app = new App()) {
