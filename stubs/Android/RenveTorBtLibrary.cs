@@ -116,6 +116,8 @@ namespace com.renvetor.btlibraryandroid.fragment
 			instance = null;
 		}
 
+		// The simulated device is the only one the native engine reaches, so the address that the
+		// real plugin hands to the native layer has nothing to select here.
 		public void initJavaEnvInC(string address)
 		{
 		}
