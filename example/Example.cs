@@ -15,11 +15,11 @@ public static class Example
 	{
 		string scene = args.Length > 0 ? args[0] : "StartM";
 		if (scene == "StartM") {
-			BuildStartM ();
+			BuildStartM ("DeviceSelectControllerM");
 		} else if (scene == "Start") {
 			BuildStart ();
 		} else if (scene == "BluetoothTest") {
-			BuildBluetoothTest ();
+			BuildBluetoothTest (BuildStartM ("BluetoothTest"));
 		} else {
 			Console.Error.WriteLine ("unknown scene '" + scene + "': StartM, Start or BluetoothTest");
 			return 2;
@@ -29,9 +29,9 @@ public static class Example
 	}
 
 	/// <summary>
-	/// The mobile app.
+	/// The mobile app; returns its device list's object, which the plugin calls back.
 	/// </summary>
-	private static void BuildStartM ()
+	private static GameObject BuildStartM (string deviceListName)
 	{
 		GameObject loca = Obj ("Loca", null);
 		loca.AddComponent<Loca> ();
@@ -42,18 +42,18 @@ public static class Example
 		GameObject start = Panel ("StartM");
 		StartControllerM startController = BuildStartPanel (start).gameObject.AddComponent<StartControllerM> ();
 		StartBindings startBindings = start.GetComponent<StartBindings> ();
-		startBindings.buttonScan.onClick.AddListener (startController.OnClickScan);
-		startBindings.buttonReconnect.onClick.AddListener (startController.OnClickReconnect);
+		startBindings.buttonScan = Btn ("buttonScan", start, "BD__start.scan", startController.OnClickScan);
+		// Shown by StartControllerM once an address is known.
+		startBindings.buttonReconnect = Btn ("buttonReconnect", start, "BD__start.reconnect", startController.OnClickReconnect);
+		startBindings.buttonReconnect.gameObject.SetActive (false);
 		startBindings.buttonExpert.onClick.AddListener (startController.OnClickExpert);
 		startBindings.buttonSetupWizard.onClick.AddListener (startController.OnClickSetupWizard);
 		Btn ("buttonSwitch", start, "BD__start.switch", startController.OnClickSwitch);
 
-		GameObject deviceSelect = Obj ("DeviceSelectControllerM", Panel ("DeviceSelectM"));
+		GameObject deviceSelect = Obj (deviceListName, Panel ("DeviceSelectM"));
 		DeviceSelectControllerM deviceSelectController = BuildDeviceList (deviceSelect);
-		Btn ("buttonHome", deviceSelect, "BD__menu.home", deviceSelectController.OnHomeButtonClick);
+		Btn ("deviceSelectButtonHome", deviceSelect, "BD__menu.home", deviceSelectController.OnHomeButtonClick);
 
-		// The Cortex navigation comes first: both navigation bars act on a swipe, and the one that
-		// runs last decides the screen shown (see the README).
 		GameObject cortexNavi = Panel ("CortexNaviM");
 		CortexMenuBindings cortexMenu = cortexNavi.AddComponent<CortexMenuBindings> ();
 		CortexNaviControllerM cortexNaviController = cortexNavi.AddComponent<CortexNaviControllerM> ();
@@ -137,6 +137,12 @@ public static class Example
 			"SetupAssiM", "CortexDashboardM", "CortexChannelAssignmentM", "CortexDiagnosisM", "CortexChannelSelectionM" }) {
 			Panel (placeholder);
 		}
+		// The expert screens and both navigation bars are panel scenes.
+		foreach (string expert in new string[] { "NaviM", "CortexNaviM", "DashboardM", "CortexAileronElevatorPitchM", "TxRxM", "DiagnosisM", "SwashM",
+			"HeadTailM", "HorizonM", "GovernorM", "VibrationAnalysisM", "CortexDashboardM", "CortexChannelAssignmentM", "CortexDiagnosisM", "CortexChannelSelectionM" }) {
+			GameObject.Find (expert).GetComponent<uGUIManagedPanel> ().groupTag = "Expert";
+		}
+		return deviceSelect;
 	}
 
 	/// <summary>
@@ -169,16 +175,13 @@ public static class Example
 	}
 
 	/// <summary>
-	/// The Bluetooth plugin's test scene: the device list of StartM and BluetoothTest share the
-	/// object that the plugin calls back.
+	/// The Bluetooth plugin's test scene: the StartM scene, whose device list shares its object with
+	/// BluetoothTest, and the test's buttons on an object that no panel hides.
 	/// </summary>
-	private static void BuildBluetoothTest ()
+	private static void BuildBluetoothTest (GameObject deviceList)
 	{
-		Obj ("AppController", null).AddComponent<AppController> ();
-		Obj ("PanelManager", null).AddComponent<uGUIManager> ();
-		GameObject test = Obj ("BluetoothTest", null);
-		BluetoothTest bluetoothTest = test.AddComponent<BluetoothTest> ();
-		BuildDeviceList (test);
+		BluetoothTest bluetoothTest = deviceList.AddComponent<BluetoothTest> ();
+		GameObject test = Obj ("BluetoothTestButtons", null);
 		Btn ("buttonStartScan", test, null, bluetoothTest.StartScan);
 		Btn ("buttonStopScan", test, null, bluetoothTest.StopScan);
 		Btn ("buttonGetDevices", test, null, bluetoothTest.GetDevices);
@@ -196,8 +199,6 @@ public static class Example
 		Add<Text> ("AxonLogoText", bindings.AxonLogo).text = "Axon";
 		bindings.CortexLogo = Add<Image> ("CortexLogo", start).gameObject;
 		Add<Text> ("CortexLogoText", bindings.CortexLogo).text = "Cortex";
-		bindings.buttonScan = Btn ("buttonScan", start, "BD__start.scan", null);
-		bindings.buttonReconnect = Btn ("buttonReconnect", start, "BD__start.reconnect", null);
 		bindings.buttonExpert = Btn ("buttonExpert", start, "BD__start.expert", null);
 		bindings.buttonSetupWizard = Btn ("buttonSetupWizard", start, "BD__start.setupWizard", null);
 		return bindings;

@@ -16,6 +16,8 @@ public class App : IDisposable
 	public readonly string Folder = Path.Combine(Path.GetTempPath(), "renvetor-test-" + Guid.NewGuid().ToString("N"));
 	public string DataDir => Path.Combine(Folder, "data");
 	public string Errors = "";
+	// The program's own folder, as a desktop app starts; the flasher finds its images in default/ there.
+	public string WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory;
 
 	public App()
 	{
@@ -25,7 +27,7 @@ public class App : IDisposable
 	public string Run(string scene, string commands, params string[] environment)
 	{
 		var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Example.exe") + "\" " + scene) {
-			WorkingDirectory = Folder, UseShellExecute = false,
+			WorkingDirectory = WorkingDirectory, UseShellExecute = false,
 			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true
 		};
 		start.EnvironmentVariables["STANDIN_DATA_DIR"] = DataDir;

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using RenveTor;
 using UnityEngine;
 using Xunit;
@@ -12,10 +13,55 @@ public class DesktopAndBluetoothTestTests
 	public void DesktopRunsTheFlasherOnOldFirmware()
 	{
 		using (var app = new App()) {
+			app.WorkingDirectory = app.Folder; // no default/ with the firmware images here
 			string show = App.Shows(app.Run("Start", "wait 4\nshow\n", "STANDIN_DEVICE_FIRMWARE=1999"))[0];
 			Assert.Contains("panel InformationPopup", show);
 			Assert.Contains("text textInformation: The firmware update failed.", show);
 			Assert.Contains("default/firmware_current_default.hex: no such file", File.ReadAllText(Path.Combine(app.DataDir, "application.log")));
+		}
+	}
+
+	[Fact]
+	public void DesktopFlashesOldFirmwareAndTheNextStartConnects()
+	{
+		using (var app = new App()) {
+			string show = App.Shows(app.Run("Start", "wait 3\nshow\n", "STANDIN_DEVICE_FIRMWARE=1999"))[0];
+			Assert.Contains("text textDeviceName: FIRMWARE UPDATE", show);
+			Assert.DoesNotContain("buttonExpert", show);
+			Assert.Contains("flashed firmware default/firmware_current_default.hex", File.ReadAllText(Path.Combine(app.DataDir, "application.log")));
+			show = App.Shows(app.Run("Start", "wait 3\nshow\n", "STANDIN_DEVICE_FIRMWARE=1999"))[0];
+			Assert.Contains("button buttonExpert: interactable", show);
+		}
+	}
+
+	[Fact]
+	public void DesktopFixesAStuckUpdateAndConnects()
+	{
+		using (var app = new App()) {
+			string output = app.Run("Start", "wait 9\nshow\n", "STANDIN_DEVICE_STUCK=1");
+			string show = App.Shows(output)[0];
+			Assert.Contains("text textInformation: The firmware was updated.", show);
+			Assert.Contains("button buttonExpert: interactable", show);
+			Assert.Single(output.Split('\n'), line => line == "fixing stuck firmware");
+			Assert.Contains("\nRenveTor.AxonModel\n", output);
+		}
+	}
+
+	[Fact]
+	public void DesktopResetAsksThenResetsAndReconnects()
+	{
+		using (var app = new App()) {
+			app.SeedEeprom(AxonAdapter.INDEX_FLIGHT_STYLE, 2);
+			string output = app.Run("Start", "wait 3\ntap buttonExpert\ntap buttonReset\ntap buttonResetNo\nwait 0.2\nshow\n"
+				+ "tap buttonReset\ntap buttonResetYes\nwait 0.5\nshow\nwait 8\nshow\n");
+			string[] shows = App.Shows(output);
+			Assert.DoesNotContain("panel ResetConfirmation", shows[0]);
+			Assert.Contains("text textDeviceName: RESETTING DEVICE", shows[1]);
+			Assert.DoesNotContain("panel ResetConfirmation", shows[2]);
+			Assert.Contains("button buttonExpert: interactable", shows[2]);
+			Assert.Equal(2, output.Split('\n').Count(line => line == "RenveTor.AxonModel"));
+			Assert.All(app.Eeprom(), value => Assert.Equal(0, value));
+			Assert.Equal("", app.Errors);
 		}
 	}
 
@@ -55,11 +101,12 @@ public class DesktopAndBluetoothTestTests
 	public void BluetoothTestScansConnectsWritesAndDisconnects()
 	{
 		using (var app = new App()) {
-			string output = app.Run("BluetoothTest", "wait 0.5\ntap scanButton\nwait 1.5\ntoggle Device1\ntap connectButton\ntap buttonConnect\nwait 0.3\ntap buttonWrite\ntap buttonDisconnect\nwait 0.3\n");
+			string output = app.Run("BluetoothTest", "wait 1\ntap buttonScan\nwait 1.5\ntoggle Device1\ntap connectButton\nwait 3\ntap buttonConnect\nwait 0.3\ntap buttonWrite\ntap buttonDisconnect\nwait 0.3\n");
 			Assert.Contains("successfully connected", output);
 			Assert.Contains("received message connected", output);
 			Assert.Contains("wrote 74-65-73-74", output);
 			Assert.Contains("successfully disconnected", output);
+			Assert.Equal("", app.Errors);
 		}
 	}
 }

@@ -14,6 +14,7 @@ public class MobileAppTests
 		using (var app = new App()) {
 			string[] shows = App.Shows(app.Run("StartM", "wait 1\nshow\ntap buttonScan\nwait 1.5\nshow\ntoggle Device1\ntap connectButton\nshow\nwait 3\nshow\n"));
 			Assert.Contains("text textDeviceName: CONNECT A DEVICE", shows[0]);
+			Assert.DoesNotContain("buttonReconnect", shows[0]);
 			Assert.Contains("text Device1: RenveTor 00:11:22:33:44:55", shows[1]);
 			Assert.Contains("button connectButton: disabled", shows[1]);
 			Assert.Contains("text textDeviceName: CONNECTING", shows[2]);
@@ -111,6 +112,33 @@ public class MobileAppTests
 			Assert.Contains("panel DashboardM", shows[1]);
 			Assert.Contains("panel GovernorM", shows[2]);
 			Assert.Contains("panel NaviM", shows[2]);
+		}
+	}
+
+	[Fact]
+	public void OnlyTheShownNavigationBarActsOnASwipe()
+	{
+		using (var app = new App()) {
+			string output = app.Run("StartM", App.Connect + "tap buttonExpert\nswipe -400\nwait 0.3\nshow\n", "STANDIN_DEVICE_TYPE=31");
+			string show = App.Shows(output)[0];
+			Assert.Contains("panel CortexChannelAssignmentM", show);
+			Assert.Contains("text cortexHeadline: CHANNEL ASSIGNMENT", show);
+			Assert.DoesNotContain("panel NaviM", show);
+			Assert.Single(output.Split('\n'), line => line == "dragged left");
+			Assert.Equal("", app.Errors);
+		}
+	}
+
+	[Fact]
+	public void ReconnectAfterAPauseUsesTheSameAddress()
+	{
+		using (var app = new App()) {
+			string output = app.Run("StartM", App.Connect + "tap buttonExpert\npause\nresume\nwait 0.5\nshow\ntap buttonReconnect\nwait 3\nshow\n");
+			string[] shows = App.Shows(output);
+			Assert.Contains("panel StartM", shows[0]);
+			Assert.Contains("button buttonReconnect: interactable", shows[0]);
+			Assert.Contains("IsConnecting:TrueAppController.instance.SelectedMacAddress '00:11:22:33:44:55", output.Substring(output.IndexOf("onApplicationPause")));
+			Assert.Contains("button buttonExpert: interactable", shows[1]);
 		}
 	}
 

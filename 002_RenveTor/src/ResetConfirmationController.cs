@@ -18,7 +18,7 @@ public class ResetConfirmationController : MonoBehaviour
 
     public void OnNoClick()
     {
-        uGUIPanelManager.uGUIManager.HidePanel(RESET_CONFIRMATION_PANEL_NAME);
+        uGUIPanelManager.uGUIManager.HidePanel(SingletonComponent<AppController>.instance.IsMobile ? RESET_CONFIRMATION_PANEL_NAME : "ResetConfirmation");
     }
 
     public unsafe void SendResetCommand()

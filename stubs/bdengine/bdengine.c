@@ -49,7 +49,7 @@ typedef char check_ee[offsetof(bd32_t, ee) == 149 ? 1 : -1];
 typedef char check_csdata[offsetof(bd32_t, csdata) == 661 ? 1 : -1];
 typedef char check_size[sizeof(bd32_t) == 1133 ? 1 : -1];
 
-static volatile int busy; // one engine at a time: a new call waits for the previous one to return
+static volatile int busy; // one engine at a time: a new call returns -5 while the previous one runs
 
 static int setting(const char *name, int fallback)
 {
@@ -57,10 +57,35 @@ static int setting(const char *name, int fallback)
 	return v && *v ? atoi(v) : fallback;
 }
 
-static void eeprom_path(char *path, size_t size)
+static void data_path(char *path, size_t size, const char *name)
 {
 	const char *dir = getenv("STANDIN_DATA_DIR");
-	snprintf(path, size, "%s/eeprom.bin", dir && *dir ? dir : ".standin");
+	snprintf(path, size, "%s/%s", dir && *dir ? dir : ".standin", name);
+}
+
+// The firmware version that the flasher stand-in recorded in the data folder, else 0.
+static int flashed(void)
+{
+	char path[4096];
+	FILE *f;
+	int version = 0;
+	data_path(path, sizeof path, "firmware");
+	if ((f = fopen(path, "r"))) {
+		if (fscanf(f, "%d", &version) != 1)
+			version = 0;
+		fclose(f);
+	}
+	return version;
+}
+
+// The device as it starts: a flashed firmware replaces the configured one and ends a stuck update,
+// which the device reports as a non-zero status with bits 0 (connected) and 1 clear.
+static void boot(volatile bd32_t *b, int version)
+{
+	b->csdata.device_type = (int8_t)setting("STANDIN_DEVICE_TYPE", 30);
+	b->csdata.firmware_version = (uint16_t)(version ? version : setting("STANDIN_DEVICE_FIRMWARE", 2100));
+	b->csdata.bd32app_version = (uint16_t)setting("STANDIN_DEVICE_APP_VERSION", 1);
+	b->csdata.device_status = !version && setting("STANDIN_DEVICE_STUCK", 0) == 1 ? 0x4u : 0x3u;
 }
 
 static void load(int8_t *dev)
@@ -68,7 +93,7 @@ static void load(int8_t *dev)
 	char path[4096];
 	FILE *f;
 	memset(dev, 0, EE_SIZE);
-	eeprom_path(path, sizeof path);
+	data_path(path, sizeof path, "eeprom.bin");
 	if ((f = fopen(path, "rb"))) {
 		if (fread(dev, 1, EE_SIZE, f) != EE_SIZE)
 			memset(dev, 0, EE_SIZE);
@@ -80,7 +105,7 @@ static void save(const int8_t *dev)
 {
 	char path[4096], *p;
 	FILE *f;
-	eeprom_path(path, sizeof path);
+	data_path(path, sizeof path, "eeprom.bin");
 	for (p = strchr(path + 1, '/'); p; p = strchr(p + 1, '/')) { // mkdir -p the data dir
 		*p = 0;
 		mkdir(path, 0777);
@@ -103,21 +128,21 @@ int BD32_PROCESS(int comport, bd32_t *bd32)
 	volatile bd32_t *b = bd32;
 	int8_t dev[EE_SIZE], snap[EE_SIZE], now[EE_SIZE];
 	int i, ticks = -1; // ticks >= 0: syncing for that many loop periods
+	int version = flashed(), loops = 0;
 	(void)comport;
-	while (__sync_lock_test_and_set(&busy, 1))
-		sleep_ms(1);
+	if (__sync_lock_test_and_set(&busy, 1))
+		return -5;
 	b->engine_control = 1;
 	b->engine_status = 1;
 	load(dev);
 	memcpy(snap, dev, EE_SIZE);
 	for (i = 0; i < EE_SIZE; i++)
 		b->ee[i] = dev[i];
-	b->csdata.device_type = (int8_t)setting("STANDIN_DEVICE_TYPE", 30);
-	b->csdata.firmware_version = (uint16_t)setting("STANDIN_DEVICE_FIRMWARE", 2100);
-	b->csdata.bd32app_version = (uint16_t)setting("STANDIN_DEVICE_APP_VERSION", 1);
-	b->csdata.device_status = setting("STANDIN_DEVICE_STUCK", 0) == 1 ? 0x1u : 0x3u;
+	boot(b, version);
 	b->engine_status = 2;
 	while (b->engine_control) {
+		if (++loops % 10 == 0 && flashed() != version) // a flash restarts the device
+			boot(b, version = flashed());
 		if (b->command & STATUS_PAR_RESET) {
 			for (i = 0; i < EE_SIZE; i++)
 				b->ee[i] = 0;

@@ -4,7 +4,9 @@ using UnityEngine;
 namespace uGUIPanelManager
 {
 	/// <summary>
-	/// Hidden is alpha 0 and out of reach; the objects stay active, so their per-frame work goes on.
+	/// Hidden is alpha 0 and out of reach. A panel with a group tag is a panel scene: hidden, it is unloaded
+	/// (its objects inactive); shown, it is loaded again. Without one its objects stay active, so their
+	/// per-frame work goes on.
 	/// </summary>
 	[RequireComponent(typeof(CanvasGroup))]
 	public class uGUIManagedPanel : MonoBehaviour
@@ -29,6 +31,9 @@ namespace uGUIPanelManager
 			panelState = state;
 			group.alpha = state == PanelStates.Visible ? 1f : 0f;
 			group.interactable = group.blocksRaycasts = state == PanelStates.Visible;
+			if (!string.IsNullOrEmpty(groupTag)) {
+				gameObject.SetActive(state == PanelStates.Visible);
+			}
 		}
 	}
 

@@ -61,9 +61,11 @@ namespace RenveTor
 		{
 			startBindings.textDeviceName.text = string.Empty;
 			if (RenveTorProcess.IsDeviceConnected) {
-				startBindings.CortexLogo.SetActive (appController.UseCortex);
-				startBindings.AxonLogo.SetActive (!appController.UseCortex);
-				if (AppController.UpdatingFirmware || AppController.ForcedUpdatingFirmware) {
+				// UseCortex and the model are known only once the checker has read the device's model.
+				bool modelRead = appController.UseCortex ? appController.CortexModel != null : appController.AxonModel != null;
+				startBindings.CortexLogo.SetActive (modelRead && appController.UseCortex);
+				startBindings.AxonLogo.SetActive (modelRead && !appController.UseCortex);
+				if (!modelRead || AppController.UpdatingFirmware || AppController.ForcedUpdatingFirmware) {
 					HideButtons ();
 					startBindings.textDeviceName.text = Loca.Translate ("BD__start.firmwareUpdate").ToUpper ();
 				} else if (appController.IsSoftwareVersionOutdated ()) {
@@ -75,7 +77,17 @@ namespace RenveTor
 				startBindings.CortexLogo.SetActive (false);
 				startBindings.AxonLogo.SetActive (false);
 				HideButtons ();
-				startBindings.textDeviceName.text = Loca.Translate ("BD__start.connectDevice").ToUpper ();
+				if (AppController.ResettingDevice) {
+					startBindings.textDeviceName.text = Loca.Translate ("BD__start.resettingDevice").ToUpper ();
+					// As on the phone: the delayed model reset and reconnect start once.
+					if (!AppController.IsDelayedMethodRunning) {
+						ShowStart ();
+						appController.StartCoroutineResetModelDelayedAfterReset (3);
+						AppController.IsDelayedMethodRunning = true;
+					}
+				} else {
+					startBindings.textDeviceName.text = Loca.Translate ("BD__start.connectDevice").ToUpper ();
+				}
 			}
 		}
 

@@ -202,10 +202,11 @@ namespace RenveTor
         {
             startBindings.textDeviceName.text = string.Empty;
             timePassed += Time.deltaTime;
-            // A one-shot request, cleared straight after Disconnect so it acts only once.
+            // A one-shot request, cleared straight after Disconnect so it acts only once. The address
+            // is kept for Reconnect.
             if (AppController.forceMobileDisconnect)
             {
-                SingletonComponent<AppController>.instance.Disconnect();
+                SingletonComponent<AppController>.instance.Disconnect(false);
                 AppController.forceMobileDisconnect = false;
             }
             
