@@ -2,7 +2,7 @@ namespace RenveTor {
 	/// <summary>
 	/// The Update* and Write* methods of AxonAdapter: each parameter is the signed byte ee[INDEX_*].
 	/// An Update method reads its group into the model, the Write method of the same group writes
-	/// it back. Diagnosis, vibration result and gyro availability are only read.
+	/// it back. Diagnosis, vibration result, gyro availability and the flash version are only read.
 	/// </summary>
 	public partial class AxonAdapter {
 
@@ -45,7 +45,6 @@ namespace RenveTor {
 			Put (bd32Array, INDEX_MODEL_SIZE, (int)axonModel.ModelSize);
 			Put (bd32Array, INDEX_FLIGHT_STYLE, (int)axonModel.FlightStyle);
 			Put (bd32Array, INDEX_SETUP_WIZARD_STEP, axonModel.SetupWizardStep);
-			Put (bd32Array, INDEX_FLASH_VERSION, axonModel.FlashVersion);
 			Put (bd32Array, INDEX_MOUNTING_ORIENTATION, axonModel.MountingOrientation);
 			Put (bd32Array, INDEX_ROTATION_DIRECTION, axonModel.RotationDirection);
 
