@@ -54,6 +54,9 @@ public class MobileAppTests
 			Assert.Equal(2, ee[AxonAdapter.INDEX_FLIGHT_STYLE]);
 			Assert.Equal(60, ee[AxonAdapter.INDEX_BANK1_TAIL_GAIN]);
 			Assert.Equal(60, ee[AxonAdapter.INDEX_BANK3_HEAD_AGILITY]);
+
+			app.Run("StartM", App.Connect + "tap buttonExpert\nselect dropdownModelSize 0\ntap buttonPresetApply\nwait 1.5\n");
+			Assert.Equal(54, app.Eeprom()[AxonAdapter.INDEX_BANK1_TAIL_GAIN]);
 		}
 	}
 
