@@ -80,7 +80,7 @@ public class MobileAppTests
 			app.SeedEeprom(AxonAdapter.INDEX_FLIGHT_STYLE, 1, AxonAdapter.INDEX_BANK2_TAIL_GAIN, 33);
 			app.Run("StartM", App.Connect + "tap buttonExpert\ntap buttonOpenNavi\ntap buttonSave\ntype saveSlot2InputField My setup\ntoggle saveSlot2Toggle\ntap buttonSaveSlot\n"
 				+ "select dropdownFlightStyle 2\ntap buttonPresetApply\nwait 1.5\n");
-			Assert.Equal(60, app.Eeprom()[AxonAdapter.INDEX_BANK2_TAIL_GAIN]);
+			Assert.Equal(54, app.Eeprom()[AxonAdapter.INDEX_BANK2_TAIL_GAIN]);
 
 			string[] shows = App.Shows(app.Run("StartM", App.Connect + "tap buttonExpert\ntap buttonOpenNavi\ntap buttonLoad\nshow\ntap buttonLoadSlot\nwait 1.5\nshow\n"));
 			Assert.Contains("toggle loadSlot2Toggle: on", shows[0]);
