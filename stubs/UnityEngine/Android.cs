@@ -32,10 +32,8 @@ namespace UnityEngine
 		internal object GetStatic (string fieldName)
 		{
 			FieldInfo field = type.GetField(fieldName, Any | BindingFlags.Static);
-			if (field != null) return field.GetValue(null);
-			PropertyInfo property = type.GetProperty(fieldName, Any | BindingFlags.Static);
-			if (property == null) throw new MissingFieldException(type.FullName, fieldName);
-			return property.GetValue(null);
+			if (field == null) throw new MissingFieldException(type.FullName, fieldName);
+			return field.GetValue(null);
 		}
 
 		// Objects come back wrapped, as Java objects do; null stays null.
@@ -62,7 +60,6 @@ namespace UnityEngine
 		}
 
 		public void CallStatic (string methodName, params object[] args) => Invoke(methodName, args);
-		public T CallStatic<T> (string methodName, params object[] args) => Convert<T>(Invoke(methodName, args));
 		public T GetStatic<T> (string fieldName) => Convert<T>(GetStatic(fieldName));
 	}
 }

@@ -44,7 +44,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum SystemLanguage { Dutch = 9, English = 10, French = 14, German = 15, Italian = 21, Spanish = 34, Unknown = 42 }
+	public enum SystemLanguage { English = 10, French = 14, German = 15, Unknown = 42 }
 
 	// Kept in PlayerPrefs.txt in persistentDataPath, a line per key: type, key and value, tab-separated and escaped.
 	public static class PlayerPrefs
@@ -72,8 +72,6 @@ namespace UnityEngine
 
 		public static string GetString (string key) => GetString(key, "");
 		public static string GetString (string key, string defaultValue) => Get(key) is string s ? s : defaultValue;
-		public static int GetInt (string key) => GetInt(key, 0);
-		public static int GetInt (string key, int defaultValue) => Get(key) is int i ? i : defaultValue;
 		public static void SetString (string key, string value) => Set(key, value ?? "");
 		public static void SetInt (string key, int value) => Set(key, value);
 		public static bool HasKey (string key) => Get(key) != null;
@@ -123,7 +121,6 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public static float Abs (float f) => Math.Abs(f);
-		public static int Abs (int value) => Math.Abs(value);
 	}
 
 	public struct Vector2
@@ -134,7 +131,6 @@ namespace UnityEngine
 
 		public static Vector2 zero => new Vector2(0, 0);
 		public static Vector2 operator - (Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-		public static Vector2 operator + (Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 	}
 
 	public struct Color
@@ -151,8 +147,6 @@ namespace UnityEngine
 		public Color32 (byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
 		public static implicit operator Color (Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-		public static implicit operator Color32 (Color c) => new Color32(Byte(c.r), Byte(c.g), Byte(c.b), Byte(c.a));
-		static byte Byte (float f) => (byte)Math.Round(Math.Max(0, Math.Min(1, f)) * 255);
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]

@@ -30,7 +30,6 @@ namespace UnityEngine
 			return aNull || bNull ? aNull && bNull : (object)a == b;
 		}
 		public static bool operator != (Object a, Object b) => !(a == b);
-		public static implicit operator bool (Object o) => o != null;
 
 		// Destroyed at once (Unity waits for the end of the frame).
 		public static void Destroy (Object obj)
@@ -48,7 +47,6 @@ namespace UnityEngine
 		public static T[] FindObjectsOfType<T> () where T : Object => Hierarchy.Objects(false).OfType<T>().ToArray();
 		public static Object[] FindObjectsOfType (Type type) => Hierarchy.Objects(false).Where(type.IsInstanceOfType).ToArray();
 
-		public static T Instantiate<T> (T original) where T : Object => Instantiate(original, null);
 		public static T Instantiate<T> (T original, Transform parent) where T : Object => (T)Hierarchy.Clone(original, parent);
 	}
 #pragma warning restore 660, 661
@@ -126,7 +124,6 @@ namespace UnityEngine
 		public T GetComponent<T> () => gameObject.GetComponent<T>();
 		public T[] GetComponentsInChildren<T> () => gameObject.GetComponentsInChildren<T>();
 		public T GetComponentInChildren<T> () => gameObject.GetComponentInChildren<T>();
-		public void SendMessage (string methodName, object value = null) => gameObject.SendMessage(methodName, value);
 	}
 
 	public class Transform : Component
@@ -136,7 +133,7 @@ namespace UnityEngine
 
 		internal Transform () {}
 
-		public Transform parent { get => parentT; set => SetParent(value); }
+		public Transform parent => parentT;
 
 		public void SetParent (Transform parent) => SetParent(parent, true);
 
@@ -149,9 +146,6 @@ namespace UnityEngine
 			(parent == null ? Hierarchy.roots : parent.children).Add(this);
 			Hierarchy.Refresh(gameObject);
 		}
-
-		public int childCount => children.Count;
-		public Transform GetChild (int index) => children[index];
 	}
 
 	public class Behaviour : Component
@@ -181,37 +175,25 @@ namespace UnityEngine
 	public sealed class Coroutine
 	{
 		readonly MonoBehaviour owner;
-		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		readonly IEnumerator routine;
 		float resumeAt;
-		Coroutine waitFor;
 		internal bool done;
 
-		internal Coroutine (MonoBehaviour owner, IEnumerator routine) { this.owner = owner; stack.Push(routine); }
+		internal Coroutine (MonoBehaviour owner, IEnumerator routine) { this.owner = owner; this.routine = routine; }
 
 		// One frame's step; a routine stops when its object is destroyed or deactivated, as in Unity.
 		internal void Step ()
 		{
-			if (owner == null || !owner.gameObject.activeInHierarchy) stack.Clear();
-			else if (Time.time < resumeAt || (waitFor != null && !waitFor.done)) return;
-			while (stack.Count > 0) {
-				object current;
+			if (owner != null && owner.gameObject.activeInHierarchy) {
+				if (Time.time < resumeAt) return;
 				try {
-					if (!stack.Peek().MoveNext()) {
-						stack.Pop();
-						continue;
+					if (routine.MoveNext()) {
+						resumeAt = routine.Current is WaitForSeconds w ? Time.time + w.seconds : 0;
+						return;
 					}
-					current = stack.Peek().Current;
 				} catch (Exception e) {
 					Hierarchy.LogException(e);
-					break;
 				}
-				if (current is IEnumerator nested) {
-					stack.Push(nested);
-					continue;
-				}
-				resumeAt = current is WaitForSeconds w ? Time.time + w.seconds : 0;
-				waitFor = current as Coroutine;
-				return;
 			}
 			done = true;
 		}
@@ -326,7 +308,7 @@ namespace UnityEngine
 		}
 
 		// Instantiate: copies the hierarchy and the serialized fields (public or [SerializeField]), as Unity does;
-		// references into the original hierarchy point at the copies, events start empty.
+		// references into the original hierarchy point at the copies, events start empty; arrays and lists are not copied.
 		internal static Object Clone (Object original, Transform parent)
 		{
 			GameObject source = original as GameObject ?? ((Component)original).gameObject;
@@ -376,10 +358,8 @@ namespace UnityEngine
 
 		static bool Serializable (Type t)
 		{
-			if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
-			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
 			return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || typeof(Events.IUnityEvent).IsAssignableFrom(t)
-				|| (t.IsSerializable && !t.IsAbstract && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly);
+				|| (t.IsSerializable && !t.IsArray && !t.IsAbstract && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly);
 		}
 
 		static object Copy (object value, Dictionary<Object, Object> map, int depth)
@@ -393,14 +373,6 @@ namespace UnityEngine
 					return map.TryGetValue(o, out Object copy) ? copy : o;
 				case Events.IUnityEvent _:
 					return Activator.CreateInstance(value.GetType());
-				case Array a:
-					Array array = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
-					for (int i = 0; i < a.Length; i++) array.SetValue(Copy(a.GetValue(i), map, depth), i);
-					return array;
-				case IList l:
-					var list = (IList)Activator.CreateInstance(value.GetType());
-					foreach (object item in l) list.Add(Copy(item, map, depth));
-					return list;
 			}
 			if (depth >= 10) return null; // Unity's limit for nested serialized classes
 			object instance = Activator.CreateInstance(value.GetType(), true);

@@ -291,15 +291,9 @@ namespace UnityEngine
 		public Vector2 position { get; internal set; }
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Ended }
 
-	public enum KeyCode
-	{
-		None = 0, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt
-	}
+	public enum KeyCode { None = 0, L = 108, LeftControl = 306 }
 
 	public static class GUILayout
 	{
@@ -318,7 +312,6 @@ namespace UnityEngine
 		static readonly object gate = new object();
 
 		public static void Log (object message) => Write(Console.Out, message);
-		public static void LogWarning (object message) => Write(Console.Error, message);
 		public static void LogError (object message) => Write(Console.Error, message);
 
 		// Whole lines, flushed at once, so that a reader of a pipe sees them as they come.
