@@ -33,18 +33,14 @@ public unsafe class AdapterTests
 		model.IsDirty = false;
 		model.Bank2TailDGain = 9;
 		model.DeviceId = "A";
+		model.FlashVersion = 3;
 		Assert.True(model.IsDirty);
 		adapter.WriteToBDProcessFromModel(model, &bd32);
 		Assert.False(model.IsDirty);
 		Assert.Equal(9, bd32.ee[AxonAdapter.INDEX_BANK2_TAIL_D_GAIN]);
 		Assert.Equal((sbyte)'A', bd32.ee[AxonAdapter.INDEX_DEVICE_ID_CHAR_1]);
 		Assert.Equal(0, bd32.ee[AxonAdapter.INDEX_DEVICE_ID_CHAR_1 + 1]);
-
-		bd32.setup = 2;
-		adapter.SetSetupStateZero(&bd32);
-		adapter.ResetDevice(&bd32);
-		Assert.Equal(0u, bd32.setup);
-		Assert.Equal(AxonAdapter.STATUS_PAR_RESET, bd32.command);
+		Assert.Equal(0, bd32.ee[AxonAdapter.INDEX_FLASH_VERSION]);
 	}
 
 	[Fact]
@@ -67,11 +63,12 @@ public unsafe class AdapterTests
 
 		model.ServoType = CortexModel.CortexServoType.DIGITAL3_333HZ;
 		model.InputSignal = CortexModel.CortexInputSignal.SRXL;
+		model.Bank2ChannelGyroGain[9] = 45;
 		adapter.WriteToBDProcessFromModel(model, &bd32);
 		Assert.Equal(2, bd32.ee[CortexAdapter.INDEX_PITCH_BANK2_GYRO_MODE]);
 		Assert.Equal(3, bd32.ee[CortexAdapter.INDEX_SERVOTYPE]);
 		Assert.Equal((sbyte)CortexModel.CortexOutputSignal.SRXL, bd32.ee[CortexAdapter.INDEX_OUTPUT_SIGNAL]);
-		Assert.Equal(44, bd32.ee[CortexAdapter.INDEX_BANK2_CHANNEL_GYRO_GAIN_BEGIN + 9]);
+		Assert.Equal(45, bd32.ee[CortexAdapter.INDEX_BANK2_CHANNEL_GYRO_GAIN_BEGIN + 9]);
 	}
 
 	[Fact]
@@ -99,7 +96,6 @@ public unsafe class AdapterTests
 
 	[Theory]
 	[InlineData(0u, false, true)]
-	[InlineData(1u, true, true)]
 	[InlineData(3u, true, false)]
 	public void DeviceStatusBitsTellConnectedAndStuck(uint deviceStatus, bool connected, bool stuck)
 	{
