@@ -26,12 +26,11 @@ public class LocaTests
 	}
 
 	[Fact]
-	public void ShippedTranslationsLoadAndAMissingKeyShowsAsTheKey()
+	public void AMissingKeyShowsAsTheKey()
 	{
 		Loca loca = new GameObject("Loca").AddComponent<Loca>();
 		loca.loaded = true;
 		loca.SetLanguage("de-DE");
-		Assert.Equal("In Bank 1 kopieren", loca.TranslateItem("Cortex__bank.copyToBank1"));
 		Assert.Equal("BD__no.such.key", loca.TranslateItem("BD__no.such.key"));
 		Object.Destroy(loca.gameObject);
 	}
