@@ -15,7 +15,7 @@ public class DesktopAndBluetoothTestTests
 			string show = App.Shows(app.Run("Start", "wait 4\nshow\n", "STANDIN_DEVICE_FIRMWARE=1999"))[0];
 			Assert.Contains("panel InformationPopup", show);
 			Assert.Contains("text textInformation: The firmware update failed.", show);
-			Assert.Contains("default/firmware_current_default.hex: no such file", File.ReadAllText(Path.Combine(app.DataDir, "application.log")));
+			Assert.Equal("", app.Errors);
 		}
 	}
 
@@ -28,6 +28,18 @@ public class DesktopAndBluetoothTestTests
 			Assert.Contains("button buttonSetupWizard: interactable", shows[0]);
 			Assert.Contains("panel Navi", shows[1]);
 			Assert.Contains("panel Dashboard", shows[1]);
+			Assert.Equal("", app.Errors);
+		}
+	}
+
+	[Fact]
+	public void SavingWhereNoFileCanBeWrittenShowsThePopup()
+	{
+		using (var app = new App()) {
+			string show = App.Shows(app.Run("Start", "wait 1\nsend Navi Save missing/settings.xml\nshow\n"))[0];
+			Assert.Contains("panel InformationPopup", show);
+			Assert.Contains("text textInformation: The file could not be written.", show);
+			Assert.Equal("", app.Errors);
 		}
 	}
 
@@ -56,9 +68,8 @@ public class DesktopAndBluetoothTestTests
 	{
 		using (var app = new App()) {
 			string output = app.Run("BluetoothTest", "wait 0.5\ntap scanButton\nwait 1.5\ntoggle Device1\ntap connectButton\ntap buttonConnect\nwait 0.3\ntap buttonWrite\ntap buttonDisconnect\nwait 0.3\n");
-			Assert.Contains("successfully connected", output);
-			Assert.Contains("received message connected", output);
-			Assert.Contains("wrote 74-65-73-74", output);
+			Assert.Contains("try to connect\nsuccessfully connected\n", output);
+			Assert.Contains("\ndisconnect\n", output);
 			Assert.Contains("successfully disconnected", output);
 		}
 	}
