@@ -1,6 +1,5 @@
 using System.IO;
 using RenveTor;
-using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -93,6 +92,21 @@ public class MobileAppTests
 	}
 
 	[Fact]
+	public void SlotTooNewForThisAppIsRejected()
+	{
+		using (var app = new App()) {
+			app.SeedEeprom(AxonAdapter.INDEX_FLASH_VERSION, 5, AxonAdapter.INDEX_BANK2_TAIL_GAIN, 33);
+			sbyte[] before = app.Eeprom();
+			File.WriteAllText(Path.Combine(app.DataDir, "PlayerPrefs.txt"),
+				"string\t" + PlayerPrefsConstants.AXON_SAVED_CONFIG + "1\t<AxonModel><FlashVersion>6</FlashVersion><Bank2TailGain>50</Bank2TailGain></AxonModel>\n");
+			string show = App.Shows(app.Run("StartM", App.Connect + "tap buttonExpert\ntap buttonOpenNavi\ntap buttonLoad\ntap buttonLoadSlot\nwait 1.5\nshow\n"))[0];
+			Assert.Contains("panel InformationPopupM", show);
+			Assert.Contains("text textInformation: This app is too old for these settings.", show);
+			Assert.Equal(before, app.Eeprom());
+		}
+	}
+
+	[Fact]
 	public void ResetBringsTheDefaultsBackAndReconnects()
 	{
 		using (var app = new App()) {
@@ -176,13 +190,7 @@ public class MobileAppTests
 	public void StoredLanguageWinsAtTheNextStart()
 	{
 		using (var app = new App()) {
-			string before = System.Environment.GetEnvironmentVariable("STANDIN_DATA_DIR");
-			System.Environment.SetEnvironmentVariable("STANDIN_DATA_DIR", app.DataDir);
-			try {
-				new GameObject("Loca").AddComponent<Loca>().SetPredefinedLanguage(SystemLanguage.French);
-			} finally {
-				System.Environment.SetEnvironmentVariable("STANDIN_DATA_DIR", before);
-			}
+			File.WriteAllText(Path.Combine(app.DataDir, "PlayerPrefs.txt"), "string\tPredefinedLanguage\tfr-FR\n");
 			string show = App.Shows(app.Run("StartM", "wait 1\nshow\n", "STANDIN_LANGUAGE=German"))[0];
 			Assert.Contains("text textDeviceName: CONNECTEZ UN APPAREIL", show);
 		}
