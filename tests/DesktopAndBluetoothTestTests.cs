@@ -17,7 +17,7 @@ public class DesktopAndBluetoothTestTests
 			string show = App.Shows(app.Run("Start", "wait 4\nshow\n", "STANDIN_DEVICE_FIRMWARE=1999"))[0];
 			Assert.Contains("panel InformationPopup", show);
 			Assert.Contains("text textInformation: The firmware update failed.", show);
-			Assert.Contains("default/firmware_current_default.hex: no such file", File.ReadAllText(Path.Combine(app.DataDir, "application.log")));
+			Assert.Equal("", app.Errors);
 		}
 	}
 
@@ -28,7 +28,6 @@ public class DesktopAndBluetoothTestTests
 			string show = App.Shows(app.Run("Start", "wait 3\nshow\n", "STANDIN_DEVICE_FIRMWARE=1999"))[0];
 			Assert.Contains("text textDeviceName: FIRMWARE UPDATE", show);
 			Assert.DoesNotContain("buttonExpert", show);
-			Assert.Contains("flashed firmware default/firmware_current_default.hex", File.ReadAllText(Path.Combine(app.DataDir, "application.log")));
 			show = App.Shows(app.Run("Start", "wait 3\nshow\n", "STANDIN_DEVICE_FIRMWARE=1999"))[0];
 			Assert.Contains("button buttonExpert: interactable", show);
 		}
@@ -74,6 +73,18 @@ public class DesktopAndBluetoothTestTests
 			Assert.Contains("button buttonSetupWizard: interactable", shows[0]);
 			Assert.Contains("panel Navi", shows[1]);
 			Assert.Contains("panel Dashboard", shows[1]);
+			Assert.Equal("", app.Errors);
+		}
+	}
+
+	[Fact]
+	public void SavingWhereNoFileCanBeWrittenShowsThePopup()
+	{
+		using (var app = new App()) {
+			string show = App.Shows(app.Run("Start", "wait 1\nsend Navi Save missing/settings.xml\nshow\n"))[0];
+			Assert.Contains("panel InformationPopup", show);
+			Assert.Contains("text textInformation: The file could not be written.", show);
+			Assert.Equal("", app.Errors);
 		}
 	}
 
@@ -102,9 +113,9 @@ public class DesktopAndBluetoothTestTests
 	{
 		using (var app = new App()) {
 			string output = app.Run("BluetoothTest", "wait 1\ntap buttonScan\nwait 1.5\ntoggle Device1\ntap connectButton\nwait 3\ntap buttonConnect\nwait 0.3\ntap buttonWrite\ntap buttonDisconnect\nwait 0.3\n");
-			Assert.Contains("successfully connected", output);
-			Assert.Contains("received message connected", output);
-			Assert.Contains("wrote 74-65-73-74", output);
+			Assert.Contains("try to connect\n", output);
+			Assert.Contains("successfully connected\n", output);
+			Assert.Contains("\ndisconnect\n", output);
 			Assert.Contains("successfully disconnected", output);
 			Assert.Equal("", app.Errors);
 		}

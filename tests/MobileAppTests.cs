@@ -1,6 +1,5 @@
 using System.IO;
 using RenveTor;
-using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -55,6 +54,9 @@ public class MobileAppTests
 			Assert.Equal(2, ee[AxonAdapter.INDEX_FLIGHT_STYLE]);
 			Assert.Equal(60, ee[AxonAdapter.INDEX_BANK1_TAIL_GAIN]);
 			Assert.Equal(60, ee[AxonAdapter.INDEX_BANK3_HEAD_AGILITY]);
+
+			app.Run("StartM", App.Connect + "tap buttonExpert\nselect dropdownModelSize 0\ntap buttonPresetApply\nwait 1.5\n");
+			Assert.Equal(54, app.Eeprom()[AxonAdapter.INDEX_BANK1_TAIL_GAIN]);
 		}
 	}
 
@@ -78,7 +80,7 @@ public class MobileAppTests
 			app.SeedEeprom(AxonAdapter.INDEX_FLIGHT_STYLE, 1, AxonAdapter.INDEX_BANK2_TAIL_GAIN, 33);
 			app.Run("StartM", App.Connect + "tap buttonExpert\ntap buttonOpenNavi\ntap buttonSave\ntype saveSlot2InputField My setup\ntoggle saveSlot2Toggle\ntap buttonSaveSlot\n"
 				+ "select dropdownFlightStyle 2\ntap buttonPresetApply\nwait 1.5\n");
-			Assert.Equal(60, app.Eeprom()[AxonAdapter.INDEX_BANK2_TAIL_GAIN]);
+			Assert.Equal(54, app.Eeprom()[AxonAdapter.INDEX_BANK2_TAIL_GAIN]);
 
 			string[] shows = App.Shows(app.Run("StartM", App.Connect + "tap buttonExpert\ntap buttonOpenNavi\ntap buttonLoad\nshow\ntap buttonLoadSlot\nwait 1.5\nshow\n"));
 			Assert.Contains("toggle loadSlot2Toggle: on", shows[0]);
@@ -87,6 +89,21 @@ public class MobileAppTests
 			Assert.Contains("dropdown dropdownFlightStyle: 1 Normal", shows[1]);
 			Assert.Equal(33, app.Eeprom()[AxonAdapter.INDEX_BANK2_TAIL_GAIN]);
 			Assert.Equal(1, app.Eeprom()[AxonAdapter.INDEX_FLIGHT_STYLE]);
+		}
+	}
+
+	[Fact]
+	public void SlotTooNewForThisAppIsRejected()
+	{
+		using (var app = new App()) {
+			app.SeedEeprom(AxonAdapter.INDEX_FLASH_VERSION, 5, AxonAdapter.INDEX_BANK2_TAIL_GAIN, 33);
+			sbyte[] before = app.Eeprom();
+			File.WriteAllText(Path.Combine(app.DataDir, "PlayerPrefs.txt"),
+				"string\t" + PlayerPrefsConstants.AXON_SAVED_CONFIG + "1\t<AxonModel><FlashVersion>6</FlashVersion><Bank2TailGain>50</Bank2TailGain></AxonModel>\n");
+			string show = App.Shows(app.Run("StartM", App.Connect + "tap buttonExpert\ntap buttonOpenNavi\ntap buttonLoad\ntap buttonLoadSlot\nwait 1.5\nshow\n"))[0];
+			Assert.Contains("panel InformationPopupM", show);
+			Assert.Contains("text textInformation: This app is too old for these settings.", show);
+			Assert.Equal(before, app.Eeprom());
 		}
 	}
 
@@ -201,13 +218,7 @@ public class MobileAppTests
 	public void StoredLanguageWinsAtTheNextStart()
 	{
 		using (var app = new App()) {
-			string before = System.Environment.GetEnvironmentVariable("STANDIN_DATA_DIR");
-			System.Environment.SetEnvironmentVariable("STANDIN_DATA_DIR", app.DataDir);
-			try {
-				new GameObject("Loca").AddComponent<Loca>().SetPredefinedLanguage(SystemLanguage.French);
-			} finally {
-				System.Environment.SetEnvironmentVariable("STANDIN_DATA_DIR", before);
-			}
+			File.WriteAllText(Path.Combine(app.DataDir, "PlayerPrefs.txt"), "string\tPredefinedLanguage\tfr-FR\n");
 			string show = App.Shows(app.Run("StartM", "wait 1\nshow\n", "STANDIN_LANGUAGE=German"))[0];
 			Assert.Contains("text textDeviceName: CONNECTEZ UN APPAREIL", show);
 		}
