@@ -128,10 +128,11 @@ int BD32_PROCESS(int comport, bd32_t *bd32)
 	volatile bd32_t *b = bd32;
 	int8_t dev[EE_SIZE], snap[EE_SIZE], now[EE_SIZE];
 	int i, ticks = -1; // ticks >= 0: syncing for that many loop periods
-	int version = flashed(), loops = 0;
+	int version, now_flashed, loops = 0;
 	(void)comport;
 	if (__sync_lock_test_and_set(&busy, 1))
 		return -5;
+	version = flashed();
 	b->engine_control = 1;
 	b->engine_status = 1;
 	load(dev);
@@ -141,8 +142,8 @@ int BD32_PROCESS(int comport, bd32_t *bd32)
 	boot(b, version);
 	b->engine_status = 2;
 	while (b->engine_control) {
-		if (++loops % 10 == 0 && flashed() != version) // a flash restarts the device
-			boot(b, version = flashed());
+		if (++loops % 10 == 0 && (now_flashed = flashed()) != version) // a flash restarts the device
+			boot(b, version = now_flashed);
 		if (b->command & STATUS_PAR_RESET) {
 			for (i = 0; i < EE_SIZE; i++)
 				b->ee[i] = 0;
