@@ -26,12 +26,14 @@ public class LocaTests
 	}
 
 	[Fact]
-	public void AMissingKeyShowsAsTheKey()
+	public void AMissingKeyOrLanguageShowsAsTheKey()
 	{
 		Loca loca = new GameObject("Loca").AddComponent<Loca>();
 		loca.loaded = true;
 		loca.SetLanguage("de-DE");
 		Assert.Equal("BD__no.such.key", loca.TranslateItem("BD__no.such.key"));
+		loca.ReadLanguageData("Test", Tmx("en-US", "english.only", "Hello"));
+		Assert.Equal("Test__english.only", loca.TranslateItem("Test__english.only"));
 		Object.Destroy(loca.gameObject);
 	}
 }

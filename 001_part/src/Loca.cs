@@ -284,11 +284,10 @@ public class Loca : SingletonComponentSelf<Loca>
 		}
 		
 		TranslationItem item;
+		string result;
 
-		if (translations.TryGetValue(translateItem, out item)) {
-			// Throws KeyNotFoundException when the item exists but has no text for
-			// currentLanguage.
-			var result = item.translations[currentLanguage];
+		// An item without text for currentLanguage counts as missing.
+		if (translations.TryGetValue(translateItem, out item) && item.translations.TryGetValue(currentLanguage, out result)) {
 			
 			if (options != null && options.Length > 0) {
 			
