@@ -18,6 +18,10 @@ public class DesktopAndBluetoothTestTests
 			Assert.Contains("panel InformationPopup", show);
 			Assert.Contains("text textInformation: The firmware update failed.", show);
 			Assert.Equal("", app.Errors);
+			// The fix of a stuck update fails here too, and is not shown as done.
+			show = App.Shows(app.Run("Start", "wait 9\nshow\n", "STANDIN_DEVICE_STUCK=1"))[0];
+			Assert.DoesNotContain("panel InformationPopup", show);
+			Assert.Equal("", app.Errors);
 		}
 	}
 

@@ -42,6 +42,7 @@ namespace RenveTor
 
 		private string selectedMacAddress;
 		private string infoPopupTranslationId;
+		private string firmwareUpdatePopupId;
 		public string PATH_DATA_FOLDER = string.Empty;
 		private CortexAdapter cortexAdapter;
 		private CortexModel cortexModel;
@@ -211,6 +212,11 @@ namespace RenveTor
 		private void Update ()
 		{
 			CheckIfWriteToBDIsNeeded ();
+			// The flasher's thread leaves its popup here, since the UI is used on the main thread only.
+			if (firmwareUpdatePopupId != null) {
+				SingletonComponent<StartController>.instance.ShowPopup (null, firmwareUpdatePopupId);
+				firmwareUpdatePopupId = null;
+			}
 		}
 
 		public void CloseBdProcess ()
@@ -638,8 +644,9 @@ namespace RenveTor
 					string errParser = "";
 					string line;
 					double i = 0;
-					// All of stderr is read before stdout, so a flasher that fills its stdout
-					// buffer first could block here.
+					// stdout is read alongside stderr, so a flasher that fills either pipe cannot
+					// block here.
+					System.Threading.Tasks.Task<string> outParser = process.StandardOutput.ReadToEndAsync ();
 					while ((line = process.StandardError.ReadLine ()) != null) {
 						errParser += line + "\n"; 
 						i++;
@@ -650,24 +657,22 @@ namespace RenveTor
 						// Any stderr output counts as failure. A failed non-forced update sets the
 						// forced-update flag so a second attempt is made.
 						if(forcedUpdate){
-							SingletonComponent<StartController>.instance.ShowPopup (null, "firmwareUpdateFailed");	
-							successful = false;
+							appControllerInstance.firmwareUpdatePopupId = "firmwareUpdateFailed";
 						} else {
 							ForcedUpdatingFirmware = true;
 						}
+						successful = false;
 					}
 
 					if(successful){
-						// ReadToEnd empties stdout, so the second read for Debug.Log always gets
-						// an empty string.
-						FirmwareUpdateController.ApplicationLog(process.StandardOutput.ReadToEnd());
-						Debug.Log(process.StandardOutput.ReadToEnd());	
+						FirmwareUpdateController.ApplicationLog(outParser.Result);
+						Debug.Log(outParser.Result);	
 						// Waits for the device to re-enumerate after flashing, then switches to
 						// the port that the process layer reports.
 						Thread.Sleep (6000);
 						appControllerInstance.PORT_NUMBER_USB = RenveTorProcess.UsbModemPort;
 						if(!forcedUpdate){
-							SingletonComponent<StartController>.instance.ShowPopup (null, "firmwareUpdateSuccessful");
+							appControllerInstance.firmwareUpdatePopupId = "firmwareUpdateSuccessful";
 						}
 					}
 
