@@ -596,6 +596,9 @@ namespace RenveTor
 		public unsafe void CheckIfWriteToBDIsNeeded ()
 		{
 			if (RenveTorProcess.IsDeviceConnected) {
+				// Read once: the process thread may clear the fields (ResetModels) meanwhile.
+				AxonModel axonModel = this.axonModel;
+				CortexModel cortexModel = this.cortexModel;
 				if (axonModel != null) {
 					if (axonModel.IsDirty) {
 						fixed (NativeMethods.bd32_t* ptr = &RenveTorProcess.BD32_ARRAY) {
