@@ -149,12 +149,14 @@ public class DeviceSelectControllerM : SingletonComponent<DeviceSelectController
 
                 if (deviceName.StartsWith("bavar"))
                 {
-                    Debug.Log("BD address: " + deviceMacAddress);
+                    Debug.Log("BD address: " + deviceAdress);
                 }
 
                 Debug.Log("Index: " + i + " " + deviceName + ", address: " + deviceAdress + ", type: " + deviceType);
             }
+            device.Dispose();
         }
+        activity2.Dispose();
     }
 
     public void OnHomeButtonClick()

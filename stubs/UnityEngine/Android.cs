@@ -7,13 +7,16 @@ using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
-	public class AndroidJavaObject
+	public class AndroidJavaObject : IDisposable
 	{
 		const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic;
 		internal readonly Type type;
 		readonly object instance; // null for a class
 
 		internal AndroidJavaObject (Type type, object instance) { this.type = type; this.instance = instance; }
+
+		// No Java reference is held here, so there is nothing to release.
+		public void Dispose () {}
 
 		public void Call (string methodName, params object[] args) => Invoke(methodName, args);
 		public T Call<T> (string methodName, params object[] args) => Convert<T>(Invoke(methodName, args));
