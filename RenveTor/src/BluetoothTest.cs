@@ -31,22 +31,22 @@ public class BluetoothTest : MonoBehaviour
     {
         // The Java instance is read again on each call, so it reflects whatever instance the
         // fragment holds at that moment.
-        AndroidJavaObject activity2 = renveTorDeviceScanFragmentClass.GetStatic<AndroidJavaObject>("instance");
-        activity2.Call("stopScan");
+        AndroidJavaObject deviceScan = renveTorDeviceScanFragmentClass.GetStatic<AndroidJavaObject>("instance");
+        deviceScan.Call("stopScan");
     }
 
     public void StartScan()
     {
-        AndroidJavaObject activity2 = renveTorDeviceScanFragmentClass.GetStatic<AndroidJavaObject>("instance");
-        activity2.Call("startScan");
+        AndroidJavaObject deviceScan = renveTorDeviceScanFragmentClass.GetStatic<AndroidJavaObject>("instance");
+        deviceScan.Call("startScan");
 
     }
 
     public void GetDevices()
     {
         Debug.Log("Get Devices");
-        AndroidJavaObject activity2 = renveTorDeviceScanFragmentClass.GetStatic<AndroidJavaObject>("instance");
-        AndroidJavaObject[] listdevices = activity2.Call<AndroidJavaObject[]>("getDeviceArray");
+        AndroidJavaObject deviceScan = renveTorDeviceScanFragmentClass.GetStatic<AndroidJavaObject>("instance");
+        AndroidJavaObject[] listdevices = deviceScan.Call<AndroidJavaObject[]>("getDeviceArray");
 
         Debug.Log("found " + listdevices.Length + " devices");
 
@@ -80,25 +80,25 @@ public class BluetoothTest : MonoBehaviour
         // The address picked on the device list replaces whatever GetDevices selected, so the scan
         // result here only feeds the log.
         selectedDeviceAdress = DeviceSelectControllerM.instance.DeviceMacAddress;
-        AndroidJavaObject activity2 = renveTorDeviceConnectFragmentClass.GetStatic<AndroidJavaObject>("instance");
-        activity2.Call("setSelectedDeviceAddress", selectedDeviceAdress);
+        AndroidJavaObject deviceConnect = renveTorDeviceConnectFragmentClass.GetStatic<AndroidJavaObject>("instance");
+        deviceConnect.Call("setSelectedDeviceAddress", selectedDeviceAdress);
         Debug.Log("try to connect");
-        bool result = activity2.Call<bool>("connect", selectedDeviceAdress);
+        bool result = deviceConnect.Call<bool>("connect", selectedDeviceAdress);
     }
 
     public void Disconnect()
     {
 
-        AndroidJavaObject activity2 = renveTorDeviceConnectFragmentClass.GetStatic<AndroidJavaObject>("instance");
+        AndroidJavaObject deviceConnect = renveTorDeviceConnectFragmentClass.GetStatic<AndroidJavaObject>("instance");
         Debug.Log("disconnect");
-        activity2.Call("disconnect");
+        deviceConnect.Call("disconnect");
     }
 
     public void Write()
     {
-        AndroidJavaObject activity2 = renveTorDeviceConnectFragmentClass.GetStatic<AndroidJavaObject>("instance");
+        AndroidJavaObject deviceConnect = renveTorDeviceConnectFragmentClass.GetStatic<AndroidJavaObject>("instance");
         byte[] test = System.Text.Encoding.UTF8.GetBytes("test");
-        activity2.Call("write", test);
+        deviceConnect.Call("write", test);
     }
 
     public void OnConnect()

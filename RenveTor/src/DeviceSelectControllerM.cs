@@ -84,8 +84,8 @@ public class DeviceSelectControllerM : SingletonComponent<DeviceSelectController
     public void StartScan()
     {
         isScanning = true;
-        AndroidJavaObject activity2 = renveTorDeviceScanClass.GetStatic<AndroidJavaObject>("instance");
-        activity2.Call("startScan");
+        AndroidJavaObject deviceScan = renveTorDeviceScanClass.GetStatic<AndroidJavaObject>("instance");
+        deviceScan.Call("startScan");
 
     }
 
@@ -94,8 +94,8 @@ public class DeviceSelectControllerM : SingletonComponent<DeviceSelectController
     {
         isScanning = false;
         timeScanning = 0f;
-        AndroidJavaObject activity2 = renveTorDeviceScanClass.GetStatic<AndroidJavaObject>("instance");
-        activity2.Call("stopScan");
+        AndroidJavaObject deviceScan = renveTorDeviceScanClass.GetStatic<AndroidJavaObject>("instance");
+        deviceScan.Call("stopScan");
     }
 
     public IEnumerator GetDevicesDelayed()
@@ -124,8 +124,8 @@ public class DeviceSelectControllerM : SingletonComponent<DeviceSelectController
         // A fresh list is built on each call, so devices that vanished from the Java array drop
         // out of the table.
         deviceList = new List<Device>();
-        AndroidJavaObject activity2 = renveTorDeviceScanClass.GetStatic<AndroidJavaObject>("instance");
-        AndroidJavaObject[] listdevices = activity2.Call<AndroidJavaObject[]>("getDeviceArray");
+        AndroidJavaObject deviceScan = renveTorDeviceScanClass.GetStatic<AndroidJavaObject>("instance");
+        AndroidJavaObject[] listdevices = deviceScan.Call<AndroidJavaObject[]>("getDeviceArray");
 
         Debug.Log("found " + listdevices.Length + " devices");
 
@@ -156,7 +156,7 @@ public class DeviceSelectControllerM : SingletonComponent<DeviceSelectController
             }
             device.Dispose();
         }
-        activity2.Dispose();
+        deviceScan.Dispose();
     }
 
     public void OnHomeButtonClick()

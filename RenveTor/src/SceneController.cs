@@ -89,11 +89,11 @@ public abstract class SceneController : MonoBehaviour
         // non-interactable and drawn white (255,255,255).
         EnableAllMenuButtons();
         activeMenuButton.interactable = false;
-        Image image2 = activeMenuButton.GetComponentsInChildren<Image>()[1];
+        Image image = activeMenuButton.GetComponentsInChildren<Image>()[1];
 
-        image2.color = new Color32(255, 255, 255, 255);
+        image.color = new Color32(255, 255, 255, 255);
 
-        Text text2 = activeMenuButton.GetComponentInChildren<Text>();
-        text2.color = new Color32(255, 255, 255, 255);
+        Text text = activeMenuButton.GetComponentInChildren<Text>();
+        text.color = new Color32(255, 255, 255, 255);
     }
 }

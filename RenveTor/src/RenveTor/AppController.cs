@@ -644,19 +644,17 @@ namespace RenveTor
 				bool successful = true;
 
 				using (System.Diagnostics.Process process = System.Diagnostics.Process.Start (start)) {
-					string errParser = "";
+					string errorOutput = "";
 					string line;
-					double i = 0;
 					// stdout is read alongside stderr, so a flasher that fills either pipe cannot
 					// block here.
-					System.Threading.Tasks.Task<string> outParser = process.StandardOutput.ReadToEndAsync ();
+					System.Threading.Tasks.Task<string> output = process.StandardOutput.ReadToEndAsync ();
 					while ((line = process.StandardError.ReadLine ()) != null) {
-						errParser += line + "\n"; 
-						i++;
+						errorOutput += line + "\n"; 
 					}
-					if(!string.IsNullOrEmpty(errParser)){
-						FirmwareUpdateController.ApplicationLog(errParser);
-						Debug.Log(errParser);	
+					if(!string.IsNullOrEmpty(errorOutput)){
+						FirmwareUpdateController.ApplicationLog(errorOutput);
+						Debug.Log(errorOutput);	
 						// Any stderr output counts as failure. A failed non-forced update sets the
 						// forced-update flag so a second attempt is made.
 						if(forcedUpdate){
@@ -668,8 +666,8 @@ namespace RenveTor
 					}
 
 					if(successful){
-						FirmwareUpdateController.ApplicationLog(outParser.Result);
-						Debug.Log(outParser.Result);	
+						FirmwareUpdateController.ApplicationLog(output.Result);
+						Debug.Log(output.Result);	
 						// Waits for the device to re-enumerate after flashing, then switches to
 						// the port that the process layer reports.
 						Thread.Sleep (6000);

@@ -128,9 +128,8 @@ namespace RenveTor
 
         private bool IsBluetoothLECapable()
         {
-            bool status = false;
             AndroidJavaObject instance = renveTorBtLeCheckClass.GetStatic<AndroidJavaObject>("instance");
-            status = instance.Call<bool>("isBluetoothLECapable");
+            bool status = instance.Call<bool>("isBluetoothLECapable");
             // The result is cached on AppController, and ShowDeviceConnection reads that cache
             // instead of calling the plugin again.
             SingletonComponent<AppController>.instance.IsBluetoothLeCapable = status;
